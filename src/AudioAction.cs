@@ -165,12 +165,7 @@ namespace UnityFramework
                     if (clip == null)
                     {
                         Debug.LogError("加载音频失败 AssetName = " + item.AssetBundleName + " AudioName = " + assetName);
-                        // When loading fails and AutoRelease is off the state stays Loading, and
-                        // the action stays queued for good.
-                        if (AutoRelease)
-                        {
-                            State = EAudioActionState.WaitRelease;
-                        }
+                        State = EAudioActionState.WaitRelease;
                     }
                     else
                     {

@@ -306,7 +306,9 @@ namespace UnityFramework
 
         public AudioAction PlayMusic(string bundleName, string musicName)
         {
-            return PlayAudio(bundleName, musicName, "music");
+            AudioAction action = PlayAudio(bundleName, musicName, "music");
+            action.PlayTimes = -1;
+            return action;
         }
 
         public AudioAction PlayMusic(AudioClip clip)
@@ -327,6 +329,7 @@ namespace UnityFramework
                         if (cache.PlayingAction.Clip.name.Equals(clip.name))
                         {
                             UnPauseAudio("music");
+                            return cache.PlayingAction;
                         }
                     }
                     else if (cache.PlayingAction.State == AudioAction.EAudioActionState.Playing)
@@ -339,8 +342,7 @@ namespace UnityFramework
 
 
                 }
-                // -1 plays times makes the music repeat until stopped. This line is also reached
-                // after a paused clip was resumed, so a new action then replaces it.
+                // -1 plays times makes the music repeat until stopped.
                 return PlayAudio(clip, "music", false, -1);
             }
         }

@@ -84,8 +84,7 @@ namespace UnityFramework
             CoroutineManager.Instance.onGUI += OnGUI;
             CoroutineManager.Instance.onDestroy += OnClientDestroy;
             Application.logMessageReceived += HandleLog;
-            // If both operands are integers this divides as integers, so a screen narrower than
-            // BuildWidth gives a scale of 0 and the labels shrink to a font size of 1.
+            // BuildWidth is a float, so a screen narrower than it gives a fractional scale.
             _scaleSize = Screen.width / ConfigManager.Instance.BuildWidth;
         }
 
