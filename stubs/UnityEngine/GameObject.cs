@@ -54,12 +54,9 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (Component component in components.ToArray())
+            foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
             {
-                if (component is MonoBehaviour behaviour)
-                {
-                    behaviour.SendMessage("OnDestroy");
-                }
+                behaviour.SendMessage("OnDestroy");
             }
             foreach (Transform child in transform.children.ToArray())
             {
