@@ -92,7 +92,10 @@ namespace UnityFramework
                         if (action.TimeUp())
                         {
                             AudioSourceCache source = GetAudioSource(action.SourceName);
-                            source.PlayingAction = null;
+                            if (source.PlayingAction == action)
+                            {
+                                source.PlayingAction = null;
+                            }
                             action.PlayComplete();
                         }
                         break;
@@ -286,6 +289,7 @@ namespace UnityFramework
             {
                 audioSourceCache.AudioSource.Stop();
                 audioSourceCache.PlayingAction.Stop();
+                audioSourceCache.PlayingAction = null;
             }
         }
 

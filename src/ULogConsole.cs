@@ -148,6 +148,7 @@ namespace UnityFramework
             CoroutineManager.Instance.onUpdate -= Update;
             CoroutineManager.Instance.onGUI -= OnGUI;
             CoroutineManager.Instance.onDestroy -= OnClientDestroy;
+            Application.logMessageReceived -= HandleLog;
         }
 
         

@@ -181,6 +181,12 @@ namespace UnityFramework.Tests
 
             Assert.True(_sound.isPlaying);
             Assert.Equal(State.Playing, action.State);
+
+            // The overlay's end leaves the channel to the sound that took it meanwhile.
+            AudioAction step = _audio.PlaySound(Clip("step", 10f));
+            Frames(2, 0.5f);
+            _audio.PauseAudio("sound");
+            Assert.Equal(State.Pause, step.State);
         }
 
         [Fact]
@@ -270,8 +276,8 @@ namespace UnityFramework.Tests
         public void A_named_channel_plays_pauses_and_stops_by_its_name()
         {
             AudioClip hello = Clip("hello", 10f);
-            bool finished = false;
-            AudioAction action = _audio.PlayAudio(hello, "voice", false, 1, clip => finished = true);
+            int finishes = 0;
+            AudioAction action = _audio.PlayAudio(hello, "voice", false, 1, clip => finishes++);
             EngineHost.RunFrame(0.1f);
             AudioSource voice = Sources()[2];
             Assert.True(voice.isPlaying);
@@ -283,9 +289,11 @@ namespace UnityFramework.Tests
             _audio.UnPauseAudio("voice");
             Assert.True(voice.isPlaying);
             _audio.StopAudio("voice");
-            Frames(3, 0.1f);
             Assert.False(voice.isPlaying);
-            Assert.True(finished);
+            // The stopped action leaves the channel, so a new play at once does not stop it again.
+            _audio.PlayAudio(Clip("again", 10f), "voice");
+            Frames(3, 0.1f);
+            Assert.Equal(1, finishes);
             Assert.Equal(State.Released, action.State);
 
             AudioClip reported = hello;
