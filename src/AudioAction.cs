@@ -161,7 +161,6 @@ namespace UnityFramework
                 if (item.AssetObjectDic.TryGetValue(assetName, out obj))
                 {
                     AudioClip clip = (AudioClip)obj;
-                    string strAssetName = item.AssetBundleName + assetName;
                     if (clip == null)
                     {
                         Debug.LogError("加载音频失败 AssetName = " + item.AssetBundleName + " AudioName = " + assetName);
