@@ -66,7 +66,7 @@ namespace UnityFramework
         /// Starts in the right half of the screen with a 20 pixel border; for a 1920x1080 screen
         /// that gives x=980, y=20, width 920, height 1040.
         /// </summary>
-        private Rect windowRect = new Rect(20 + Screen.width * 0.5f,20, Screen.width * 0.5f - 40, Screen.height - 40);
+        private Rect windowRect = new Rect(margin + Screen.width * 0.5f, margin, Screen.width * 0.5f - margin * 2, Screen.height - margin * 2);
 
         // Visual elements:
         private float _scaleSize = 1;
