@@ -158,15 +158,15 @@ namespace UnityFramework
             GUIStyle labelStyle = new GUIStyle();
             labelStyle.fontSize = (int)(40f * _scaleSize + 1);
             GUIStyle verticalScrollbarStyle = GUI.skin.verticalScrollbar;
-            GUIStyle thumbStyle = GUI.skin.verticalScrollbarThumb;
+            GUIStyle verticalThumbStyle = GUI.skin.verticalScrollbarThumb;
             GUIStyle horizontalScrollbarStyle = GUI.skin.horizontalScrollbar;
-            GUIStyle horizontalStyle = GUI.skin.horizontalScrollbarThumb;
+            GUIStyle horizontalThumbStyle = GUI.skin.horizontalScrollbarThumb;
             // GUI.skin styles are shared, so the widened scrollbars are set only around this
             // scroll view and put back to 0 below.
             verticalScrollbarStyle.fixedWidth = margin*3*_scaleSize;
-            thumbStyle.fixedWidth = margin * 3 * _scaleSize;
+            verticalThumbStyle.fixedWidth = margin * 3 * _scaleSize;
             horizontalScrollbarStyle.fixedHeight = margin * 3 * _scaleSize;
-            horizontalStyle.fixedHeight = margin * 3 * _scaleSize;
+            horizontalThumbStyle.fixedHeight = margin * 3 * _scaleSize;
 
             if (scrollToBottom)
             {
@@ -222,9 +222,9 @@ namespace UnityFramework
             GUILayout.EndScrollView();
             // Setting 0 removes the fixed size for every other user of these shared skin styles.
             verticalScrollbarStyle.fixedWidth = 0;
-            thumbStyle.fixedWidth = 0;
+            verticalThumbStyle.fixedWidth = 0;
             horizontalScrollbarStyle.fixedHeight = 0;
-            horizontalStyle.fixedHeight = 0;
+            horizontalThumbStyle.fixedHeight = 0;
 
 
 
